@@ -36,7 +36,7 @@ namespace UnityEngine
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = GameObject.CloneTree(go, map);
 			foreach (KeyValuePair<Object, Object> pair in map)
-				if (pair.Key is Component c) ((Component)pair.Value).CopyFields(c, map);
+				if (pair.Key is Component c && !(c is Transform)) ((Component)pair.Value).CopyFields(c, map);
 			copy.transform.localPosition = go.transform.position;
 			copy.transform.worldAngle = go.transform.worldAngle;
 			if (!Engine.building && copy.activeInHierarchy) Engine.Activate(copy);
