@@ -79,6 +79,10 @@ namespace UnityEngine
 			QuitCalled = false;
 			Input.Clear();
 			Time.timeScale = 1f;
+			Time.time = 0f;
+			fixedTime = 0f;
+			unscaledTime = 0;
+			Physics2D.Reset();
 			PlayerPrefs.Reload();
 		}
 

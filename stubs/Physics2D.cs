@@ -61,6 +61,8 @@ namespace UnityEngine
 		const float contactSkin = 0.01f;
 		static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
+		internal static void Reset() { touching.Clear(); }
+
 		/// <summary>Moves the bodies, then finds what their circles overlap: a trigger newly entered
 		/// sends OnTriggerEnter2D to the body; a solid is pushed apart, its approaching speed removed,
 		/// and a first contact sends OnCollisionEnter2D to both sides.</summary>
