@@ -10,13 +10,6 @@ public class JobTests : World
 {
 	const string Time3 = @"^\d+\.\d{3} s$";
 
-	static void RunUntil(Func<bool> done, float maxSeconds)
-	{
-		for (int f = 0; f < maxSeconds * 60 && !done(); f++) Engine.RunFrames(1);
-		Assert.True(done());
-	}
-
-	static void RunUntilStarted() { RunUntil(() => StartLine.instance.raceStarted, 6f); }
 	static string Material(string name) { return Get<Renderer>(name).sharedMaterial.name; }
 
 	[Fact]

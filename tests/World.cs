@@ -37,6 +37,14 @@ public abstract class World : IDisposable
 	protected static bool Visible(string name) { return Engine.Show().Any(l => l.StartsWith(name + " [")); }
 	protected static string[] Rows() { return Enumerable.Range(1, 4).Select(i => Text("Result" + i)).ToArray(); }
 
+	protected static void RunUntil(Func<bool> done, float maxSeconds)
+	{
+		for (int f = 0; f < maxSeconds * 60 && !done(); f++) Engine.RunFrames(1);
+		Assert.True(done());
+	}
+
+	protected static void RunUntilStarted() { RunUntil(() => StartLine.instance.raceStarted, 6f); }
+
 	protected static void Click(params string[] names)
 	{
 		foreach (string name in names)
