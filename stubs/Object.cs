@@ -226,8 +226,6 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal bool HasMessage(string message) { return FindMessage(GetType(), message) != null; }
-
 		/// <summary>Sends a message by name; an exception is printed as the engine's console
 		/// would, and the frame goes on.</summary>
 		internal object SendMessage(string message, params object[] args)

@@ -41,7 +41,6 @@ namespace UnityEngine
 				if (instance == null && shared != null) instance = new Material(shared);
 				return instance;
 			}
-			set { shared = value; instance = null; }
 		}
 
 		internal float visibleAlpha

@@ -259,7 +259,7 @@ public class JobTests : World
 	/// with none ahead, while outside the line.</summary>
 	static bool Steer(Transform rider)
 	{
-		Vector2 p = rider.position, forward = -rider.up;
+		Vector2 p = rider.position, forward = -(Vector2)rider.up;
 		foreach (Vector2 t in AIManager.instance.targetsMedium)
 		{
 			Vector2 d = t - p;
