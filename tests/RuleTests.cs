@@ -82,6 +82,22 @@ public class RuleTests : World
 	}
 
 	[Fact]
+	public void TheOnScreenButtonThrottlesItsRiderWhileTouched()
+	{
+		Heat(false, 0);
+		RunUntilStarted();
+		Engine.Touch("InputButton1");
+		Wait(0.3f);
+		Assert.True(Get<MotorcycleInput>("Motorcycle1").fromButton);
+		Assert.Equal("RunBegin", Get<AudioSource>("EngineBegin1").clip.name);
+		Assert.True(Visible("Glow"));
+		Engine.Untouch();
+		Wait(0.3f);
+		Assert.False(Get<MotorcycleInput>("Motorcycle1").fromButton);
+		Assert.False(Visible("Glow"));
+	}
+
+	[Fact]
 	public void StartOrderOfAHeat()
 	{
 		Menu();
