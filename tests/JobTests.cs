@@ -255,16 +255,18 @@ public class JobTests : World
 		Assert.Equal("DisplayStart", Material("Display"));
 	}
 
-	/// <summary>Holds the throttle while the next point of the riding line ahead lies to the left;
+	/// <summary>Holds the throttle while the nearest point of the riding line ahead lies to the left;
 	/// with none ahead, while outside the line.</summary>
 	static bool Steer(Transform rider)
 	{
 		Vector2 p = rider.position, forward = -(Vector2)rider.up;
+		Vector2 next = Vector2.zero;
 		foreach (Vector2 t in AIManager.instance.targetsMedium)
 		{
 			Vector2 d = t - p;
-			if (d.magnitude > 1f && Vector2.Dot(d.normalized, forward) > 0.75f) return forward.x * d.y - forward.y * d.x > 0.1f * d.magnitude;
+			if (d.magnitude > 1f && (next.magnitude == 0f || d.magnitude < next.magnitude) && Vector2.Dot(d.normalized, forward) > 0.75f) next = d;
 		}
+		if (next.magnitude > 0f) return forward.x * next.y - forward.y * next.x > 0.1f * next.magnitude;
 		float half = Scenes.Half;
 		return (Math.Abs(p.x) <= half ? Math.Abs(p.y) : new Vector2(Math.Abs(p.x) - half, p.y).magnitude) > 2.2f;
 	}
@@ -344,6 +346,7 @@ public class JobTests : World
 		Find("Motorcycle3").transform.position = new Vector3(0, 2.2f, 0);
 		Find("Motorcycle4").transform.position = new Vector3(0.3f, 2.2f, 0);
 		Get<Rigidbody2D>("Motorcycle3").velocity = new Vector2(2f, 0);
+		Get<Rigidbody2D>("Motorcycle4").velocity = new Vector2(-2f, 0);
 		Wait(0.1f);
 		Assert.True(Find("Motorcycle2").transform.Find("AudioSourceCrashBand").GetComponent<AudioSource>().isPlaying);
 		Assert.True(Find("Motorcycle3").transform.Find("AudioSourceCrash").GetComponent<AudioSource>().isPlaying);
