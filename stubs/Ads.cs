@@ -12,7 +12,11 @@ public static class Vungle
 
 	public static void init(string androidAppId, string iosAppId) { Engine.Print("ad: video ads initialised"); }
 
-	public static bool isAdvertAvailable() { return advertAvailable; }
+	public static bool isAdvertAvailable()
+	{
+		Engine.Print("ad: video advert available: " + (advertAvailable ? "yes" : "no"));
+		return advertAvailable;
+	}
 
 	public static void displayAdvert(bool showCloseButton)
 	{
