@@ -256,9 +256,7 @@ namespace UnityEngine
 
 			foreach (Coroutine c in coroutines.ToArray())
 			{
-				if (c.done) continue;
-				if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { c.done = true; continue; }
-				if (c.steppedFrame != frame && Time.time >= c.resumeAt) c.Step();
+				if (!c.done && c.steppedFrame != frame && Time.time >= c.resumeAt) c.Step();
 			}
 			coroutines.RemoveAll(c => c.done);
 
@@ -346,9 +344,9 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get { return (float)Engine.unscaledTime; } }
 	}
 
-	public enum KeyCode { None, Escape, Return, Space }
+	public enum KeyCode { Escape, Return, Space }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 
 	public struct Touch
 	{

@@ -67,7 +67,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool keptOnLoad, awoken;
+		internal bool keptOnLoad;
 		bool _activeSelf = true;
 
 		public Transform transform { get; private set; }
