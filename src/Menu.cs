@@ -27,6 +27,7 @@ public class Menu : MonoBehaviour
 		if(renderers == null) renderers = GetComponentsInChildren<Renderer>(true);
 		
 		activating = true;
+		deactivating = false;
 		
 		// Starting at -1 keeps alpha at 0 for 1/speed seconds before the fade-in starts. With
 		// speed 5 that is a 0.2 s pause, then 0.2 s to reach full opacity.

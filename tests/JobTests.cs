@@ -36,6 +36,11 @@ public class JobTests : World
 		Wait(0.5f);
 		Assert.Null(Find("ModeMenu"));
 		Assert.True(Visible("PlayButton"));
+		// Back while the main menu is still fading out: it fades in and stays.
+		Assert.True(Engine.Click("PlayButton"));
+		Assert.True(Engine.Click("ModeBack"));
+		Wait(1f);
+		Assert.True(Visible("PlayButton"));
 	}
 
 	[Fact]
