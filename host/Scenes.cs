@@ -265,7 +265,7 @@ public static class Scenes
 		ai.boxWidthEasy = 0.4f;
 		ai.boxWidthMedium = 0.25f;
 		ai.boxWidthHard = 0.1f;
-		ai.reactionCurve = Curve(0, 0.5f, 5, 1.2f);
+		ai.reactionCurve = Curve(0, 0.8f, 5, 1.8f);
 		var audio = Obj("AudioManager").AddComponent<AudioManager>();
 		Obj("TrailsManager").AddComponent<TrailsManager>().material = new Material("Trail");
 		var atlas = Obj("MotorcyclesAtlasManager").AddComponent<MotorcyclesAtlasManager>();

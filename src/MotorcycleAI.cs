@@ -102,6 +102,8 @@ public class MotorcycleAI : MonoBehaviour {
 			if ( stage == targets.Length) {
 				stage = 0;
 			}
+			forward = Vector2.Dot( (targets[stage] - (Vector2)_transform.position).normalized, _transform.up);
+			right = Vector2.Dot( (targets[stage] - (Vector2)_transform.position).normalized, _transform.right);
 			counter++;
 			// After a full loop with no usable waypoint, it just throttles this frame rather than
 			// spinning forever.

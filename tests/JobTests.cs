@@ -305,6 +305,23 @@ public class JobTests : World
 	public void CpuRiders()
 	{
 		Heat();
+		RunUntilStarted();
+		Wait(0.6f);
+		// Put on the back straight, past its waypoint: it steers by the next one ahead, which lies
+		// on its outer side, so it doesn't turn.
+		Transform rider = Find("Motorcycle1").transform;
+		Rigidbody2D body = rider.GetComponent<Rigidbody2D>();
+		Vector3 place = rider.position;
+		Quaternion heading = rider.localRotation;
+		Vector2 speed = body.velocity;
+		rider.position = new Vector3(-0.5f, 1.9f, 0);
+		rider.localRotation = Quaternion.Euler(0, 0, -90);
+		body.velocity = new Vector2(-3f, 0);
+		Engine.RunFrames(1);
+		Assert.False(rider.GetComponent<Motorcycle>().input);
+		rider.position = place;
+		rider.localRotation = heading;
+		body.velocity = speed;
 		Wait(7f);
 		Assert.NotEqual("drawn 0 meshes", Engine.Show().Last());
 		RunUntil(() => UnityEngine.Object.FindObjectsOfType<Motorcycle>().Length == 0, 45f);
