@@ -34,6 +34,8 @@ public class AudioManager : MonoBehaviour
 	public float maxCrashBandVolumeAtVelocity = 5.0f;
 	public float maxCrashMotorcycleVolumeAtVelocity = 1.0f;
 	
+	private int resumeCount;
+	
 	void Awake()
 	{
 		instance = this;
@@ -96,11 +98,12 @@ public class AudioManager : MonoBehaviour
 	
 	/// <summary>
 	/// Lowers all four voices for one bike every frame until all reach zero; then clamps them so
-	/// none is left negative.
+	/// none is left negative. A later ResumeSound ends the fade, so the volumes it restores stay.
 	/// </summary>
 	IEnumerator _MotorcycleFadeOut(int index)
 	{
-		while(audioSourcesBegin[index] != null && audioSourcesLoop[index] != null)
+		int resumes = resumeCount;
+		while(resumes == resumeCount && audioSourcesBegin[index] != null && audioSourcesLoop[index] != null)
 		{
 			// Clamp01 caps one frame's drop at full volume, for example after a long frame hitch.
 			audioSourcesBegin[index].volume -= Mathf.Clamp01(Time.deltaTime * fadeOutSpeed);
@@ -166,6 +169,7 @@ public class AudioManager : MonoBehaviour
 	
 	public void ResumeSound()
 	{
+		resumeCount++;
 		for(int i = 0; i < 4; i++) 
 		{
 			// Skips destroyed sources instead of throwing.

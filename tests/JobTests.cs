@@ -394,6 +394,13 @@ public class JobTests : World
 		Assert.NotNull(Find("Motorcycle2"));
 		Assert.Equal(speed, rider.GetComponent<Rigidbody2D>().velocity);
 		Assert.Equal(GUIGlobals.soundVolume, Get<AudioSource>("EngineLoop2").volume);
+		// Resumed while the sound is still fading out: it stays restored.
+		Wait(0.5f);
+		Click("PauseButton");
+		Wait(0.1f);
+		Assert.True(Engine.Click("PauseButton"));
+		Wait(1f);
+		Assert.Equal(GUIGlobals.soundVolume, Get<AudioSource>("EngineLoop2").volume);
 	}
 
 	[Fact]
