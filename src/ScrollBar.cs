@@ -121,7 +121,7 @@ public class ScrollBar : MonoBehaviour {
     void UpdateFixedValue() {
         // Rounds value to the nearest step. With 3 steps: value 0.5 gives (2 + 1) / 2 = 1, and
         // value 1 gives (4 + 1) / 2 = 2.
-        fixedValue = ((int)(value * (fixedValues+1)) + 1) / 2;
+        fixedValue = ((int)(value * 2 * (fixedValues-1)) + 1) / 2;
     }
     
 }
