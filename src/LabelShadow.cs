@@ -16,6 +16,9 @@ public class LabelShadow : MonoBehaviour {
     void OnLanguageChange() {
         UpdateShadow();
     }
+    void OnDestroy() {
+        LanguageManager.LanguageChangeEvent -= OnLanguageChange;
+    }
     void Start() {
         // once is copied into the clone, so the copy only listens for language changes and removes
         // its CreditsContent instead of cloning itself again.

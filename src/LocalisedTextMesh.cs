@@ -28,4 +28,7 @@ public class LocalisedTextMesh : MonoBehaviour {
         Reload();
         LanguageManager.LanguageChangeEvent += OnLanguageChange;
     }
+    void OnDestroy() {
+        LanguageManager.LanguageChangeEvent -= OnLanguageChange;
+    }
 }

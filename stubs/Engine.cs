@@ -318,6 +318,7 @@ namespace UnityEngine
 				if (go.activeInHierarchy) Deactivate(go);
 				foreach (Transform t in go.transform.Descendants(true))
 				{
+					foreach (Component c in t.gameObject.components.ToArray()) if (c is MonoBehaviour b && b.awoken) b.SendMessage("OnDestroy");
 					t.gameObject.destroyed = true;
 					foreach (Component c in t.gameObject.components) c.destroyed = true;
 					objects.Remove(t.gameObject);
@@ -328,6 +329,7 @@ namespace UnityEngine
 			{
 				var c = (Component)o;
 				if (c is Behaviour b && b.enabled && b.awoken && c.gameObject.activeInHierarchy) b.OnBecameDisabled();
+				if (c is MonoBehaviour m && m.awoken) m.SendMessage("OnDestroy");
 				foreach (Coroutine r in coroutines) if (r.owner == c) r.done = true;
 				c.gameObject.components.Remove(c);
 				c.destroyed = true;
