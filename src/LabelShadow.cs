@@ -31,14 +31,13 @@ public class LabelShadow : MonoBehaviour {
         }
         // Set before Instantiate so the clone starts with once already true.
         once = true;
-        Transform shadowObj = transform;
         GameObject go = (GameObject)Instantiate(gameObject);
         go.name = gameObject.name + " (shadow)";
         Transform goTrs = go.transform;
-        goTrs.parent = shadowObj.parent;
-        goTrs.localPosition = shadowObj.localPosition + shadowLocalOffset;
-        goTrs.localRotation = shadowObj.localRotation;
-        goTrs.localScale = shadowObj.localScale;
+        goTrs.parent = transform.parent;
+        goTrs.localPosition = transform.localPosition + shadowLocalOffset;
+        goTrs.localRotation = transform.localRotation;
+        goTrs.localScale = transform.localScale;
         if(specialShader)
             go.GetComponent<Renderer>().material.SetColor("_Color", shadowColor);
         else
@@ -46,7 +45,7 @@ public class LabelShadow : MonoBehaviour {
         go.GetComponent<LabelShadow>().parentTextMesh = GetComponent<TextMesh>();
         shadowTextMesh = go.GetComponent<TextMesh>();
         // Parenting the shadow under the label makes it move with the label.
-        goTrs.parent = shadowObj;// will make more sense if done this way
+        goTrs.parent = transform;// will make more sense if done this way
     }
     public void UpdateShadow() {
         // The shadow copies text from its parent; the original pushes its text to its shadow.
