@@ -49,7 +49,7 @@ public class HintsManager : MonoBehaviour
 		}
 	}
 	
-	IEnumerator coroutine()
+	IEnumerator NextHintCoroutine()
 	{
 		howToPlayMenu.Deactivate();
 		// Waits for the full close animation plus a 0.1s margin before changing content.
@@ -77,7 +77,7 @@ public class HintsManager : MonoBehaviour
 		// Ignores clicks while a transition runs, so hints can't be skipped twice at once.
 		if (inProgress) return;
 		inProgress = true;
-		StartCoroutine(coroutine());
+		StartCoroutine(NextHintCoroutine());
 	}
 	
 	public void Restart()

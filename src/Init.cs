@@ -7,7 +7,7 @@ public class Init : MonoBehaviour {
 	/// Waits 5 seconds, brings the curtain in, then loads the menu 2 seconds later, once it has
 	/// covered the screen.
 	/// </summary>
-	IEnumerator doTheThings()
+	IEnumerator WaitAndLoadMenu()
 	{
 		yield return new WaitForSeconds(5);
 		curtain.Activate();
@@ -17,6 +17,6 @@ public class Init : MonoBehaviour {
 	}
 	// Use this for initialization
 	void Start () {
-		StartCoroutine(doTheThings());
+		StartCoroutine(WaitAndLoadMenu());
 	}
 }
