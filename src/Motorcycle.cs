@@ -135,7 +135,7 @@ public class Motorcycle : MonoBehaviour {
 			}
 		}
 
-		float torqueFactor2 = 1f;
+		float forceFactor = 1f;
 		// Sign is flipped because the bike's forward is -up; dots on normalized velocity stay in
 		// -1..1, while leftFriction and speedTurningFactor scale with speed.
 		float forwardFriction = -Vector2.Dot(_transform.up, _rigidbody2d.velocity.normalized);
@@ -150,7 +150,7 @@ public class Motorcycle : MonoBehaviour {
 			// Throttle while moving forward scales drive force down to throttleTurningFactor, so
 			// turning costs speed.
 			if (speedTurningFactor > 0.0f) {
-				torqueFactor2 = throttleTurningFactor;
+				forceFactor = throttleTurningFactor;
 			}
 			_rigidbody2d.AddTorque( (torqueFactor * angleTorqueCurve.Evaluate(forwardFriction)) * velocityTorqueCurve.Evaluate(speedTurningFactor));
 		} 
@@ -183,7 +183,7 @@ public class Motorcycle : MonoBehaviour {
 
 
 		// The reverse sign during repair backs the bike off whatever it is stuck on.
-		_rigidbody2d.AddForce(-torqueFactor2 * throttleFactor * velocityForceCurve.Evaluate(speedTurningFactor) * _transform.up * (stuckRepair ? -1f : 1f));
+		_rigidbody2d.AddForce(-forceFactor * throttleFactor * velocityForceCurve.Evaluate(speedTurningFactor) * _transform.up * (stuckRepair ? -1f : 1f));
 		if (stuckRepair) {
 			_rigidbody2d.AddTorque(innerBandCollided ? -0.3f : 0.2f);
 		}
