@@ -7,6 +7,6 @@ public class CameraPosition : MonoBehaviour
 	void Start ()
 	{
 		// Scales with aspect ratio: 1920x1080 with size 7 gives about 3.94.
-		GetComponent<Camera>().orthographicSize = ((float) Screen.height / (float) Screen.width) * overallSize;
+		GetComponent<Camera>().orthographicSize = ((float) Screen.height / Screen.width) * overallSize;
 	}
 }

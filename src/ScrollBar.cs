@@ -64,7 +64,7 @@ public class ScrollBar : MonoBehaviour {
 			goBackToFixedValueActive = true;
 			UpdateFixedValue(); // in case 'value' isn't exactly what we want, which can happen because it is a float, thus it recalc 'fixedValue'
 			// Target value of the chosen step; with 3 steps, step 1 gives 0.5.
-			goBackToFixedValueTo = (float)fixedValue / (float)(fixedValues-1);
+			goBackToFixedValueTo = fixedValue / (float)(fixedValues-1);
 		}
 		
 		if(ClickManager.instance)
