@@ -165,7 +165,7 @@ public class ResultsBoard : MonoBehaviour
 		}
 	}
 
-	System.Collections.IEnumerator FadeInObject(MeshRenderer rend)
+	IEnumerator FadeInObject(MeshRenderer rend)
 	{
 		// Wait until the board has started fading in
 		while (!fadedIn)
@@ -188,7 +188,7 @@ public class ResultsBoard : MonoBehaviour
 		}
 	}
 
-	System.Collections.IEnumerator FadeOutObject(MeshRenderer rend)
+	IEnumerator FadeOutObject(MeshRenderer rend)
 	{
 		// Wait until the board has started fading in
 		while (!fadedIn)
