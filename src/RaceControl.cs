@@ -7,7 +7,7 @@ public class RaceControl : MonoBehaviour
 	/// <summary>
 	/// Number of heats; also the row count of startOrder, so the two must change together.
 	/// </summary>
-	private const int heatsCount = 15;
+	public const int heatsCount = 15;
 
 	private class IntIntPair
 	{
