@@ -115,7 +115,7 @@ public class ResultsBoard : MonoBehaviour
 
 
 	public void ShowOveralResults(int index0, int score0, int index1, int score1, int index2, int score2, int index3, int score3,
-	                              bool team = false, int fistTeamScore = 0, int secondTeamScore = 0)
+	                              bool team = false, int firstTeamScore = 0, int secondTeamScore = 0)
 	{
 
 		Vector3 pos = iconsTransforms[index0].localPosition;
@@ -154,7 +154,7 @@ public class ResultsBoard : MonoBehaviour
 
 		if (team)
 		{
-			teamResultsRenderers[0].GetComponent<TextMesh>().text = fistTeamScore.ToString();
+			teamResultsRenderers[0].GetComponent<TextMesh>().text = firstTeamScore.ToString();
 			teamResultsRenderers[0].GetComponent<LabelShadow>().UpdateShadow();
 		
 			teamResultsRenderers[1].GetComponent<TextMesh>().text = secondTeamScore.ToString();
