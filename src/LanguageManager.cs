@@ -40,9 +40,9 @@ public class LanguageManager : MonoBehaviour {
     /// their key.
     /// </summary>
     public static string GetString(string key) {
-        List<string> aux;
-        if (languagesTable!=null && languagesTable.TryGetValue(key, out aux)) {
-            return aux[languageIndex];
+        List<string> texts;
+        if (languagesTable!=null && languagesTable.TryGetValue(key, out texts)) {
+            return texts[languageIndex];
         }
         return key;
     }

@@ -234,8 +234,8 @@ public class RaceControl : MonoBehaviour
 			// Sort is ascending, so filling from the end puts the highest score at index 0.
 			int j = 4;
 			
-			foreach (IntIntPair i in results)
-				sortedIndices[--j] = i.value;
+			foreach (IntIntPair pair in results)
+				sortedIndices[--j] = pair.value;
 			
 			ResultsBoard.instance.ShowOveralResults(sortedIndices[0], GUIGlobals.scores[sortedIndices[0]], sortedIndices[1], GUIGlobals.scores[sortedIndices[1]], sortedIndices[2], GUIGlobals.scores[sortedIndices[2]], sortedIndices[3], GUIGlobals.scores[sortedIndices[3]], false, 0, 0);
 		}
