@@ -137,14 +137,14 @@ public class Motorcycle : MonoBehaviour {
 
 		float forceFactor = 1f;
 		// Sign is flipped because the bike's forward is -up; dots on normalized velocity stay in
-		// -1..1, while leftFriction and speedTurningFactor scale with speed.
+		// -1..1, while sideSpeed and speedTurningFactor scale with speed.
 		float forwardFriction = -Vector2.Dot(_transform.up, _rigidbody2d.velocity.normalized);
-		float leftFriction = -Vector2.Dot(_transform.right, _rigidbody2d.velocity);
-		float rightFriction = -Vector2.Dot(_transform.right, _rigidbody2d.velocity.normalized);
+		float sideSpeed = -Vector2.Dot(_transform.right, _rigidbody2d.velocity);
+		float sideFriction = -Vector2.Dot(_transform.right, _rigidbody2d.velocity.normalized);
 		float speedTurningFactor = -Vector2.Dot(_transform.up, _rigidbody2d.velocity);
 
 		_speed = _rigidbody2d.velocity.magnitude;
-		_turnPhase = rightFriction;
+		_turnPhase = sideFriction;
 
 		if (input && allowTurning) {
 			// Throttle while moving forward scales drive force down to throttleTurningFactor, so
@@ -188,12 +188,12 @@ public class Motorcycle : MonoBehaviour {
 			_rigidbody2d.AddTorque(innerBandCollided ? -0.3f : 0.2f);
 		}
 		// Sideways tyre force from the lateral slip, keeping the bike from sliding.
-		_rigidbody2d.AddForce(tiresFactor * angleTiresForseCurve.Evaluate(rightFriction) * transform.right);
+		_rigidbody2d.AddForce(tiresFactor * angleTiresForseCurve.Evaluate(sideFriction) * transform.right);
 
 		// Dirt only sprays when moving forward faster than 0.1.
-		_ps.emissionRate = speedTurningFactor > 0.10f ? (leftFriction + GUIGlobals.particleMinimumFactor) * GUIGlobals.particleTurnFactor : 0f;
+		_ps.emissionRate = speedTurningFactor > 0.10f ? (sideSpeed + GUIGlobals.particleMinimumFactor) * GUIGlobals.particleTurnFactor : 0f;
 
-		AudioManager.instance.SetDirtVolume(GetMotorcycleIndex(), Mathf.Clamp01(0.1f * leftFriction * speedTurningFactor) );
+		AudioManager.instance.SetDirtVolume(GetMotorcycleIndex(), Mathf.Clamp01(0.1f * sideSpeed * speedTurningFactor) );
 		AudioManager.instance.SetLoopPitchFromVelocity(GetMotorcycleIndex(), speedTurningFactor );
 	}
 
