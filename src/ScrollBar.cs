@@ -37,20 +37,20 @@ public class ScrollBar : MonoBehaviour {
         knobLocalPos.x = Mathf.Clamp(knobLocalPos.x, -knobMaxLocalMovement, knobMaxLocalMovement);
         knob.localPosition = knobLocalPos;
         // Maps the clamped knob x to 0..1; with a range of 1.3, x = 0 gives 0.5.
-        float tmpValue = (knobLocalPos.x + knobMaxLocalMovement) / (2f * knobMaxLocalMovement);
+        float pointerValue = (knobLocalPos.x + knobMaxLocalMovement) / (2f * knobMaxLocalMovement);
         // Value moves toward the pointer at speed per second instead of jumping, so the knob
         // trails the pointer.
-        if(value<tmpValue) {
+        if(value<pointerValue) {
             value += Time.deltaTime * speed;
-            if(value >= tmpValue) {
-                value = tmpValue;
+            if(value >= pointerValue) {
+                value = pointerValue;
             }
         }
         else
-        if(value>tmpValue) {
+        if(value>pointerValue) {
             value -= Time.deltaTime * speed;
-            if(value <= tmpValue) {
-                value = tmpValue;
+            if(value <= pointerValue) {
+                value = pointerValue;
             }
         }
         UpdateKnobPosition();
