@@ -70,10 +70,10 @@ public class TrailsManager : MonoBehaviour {
 		// Rotating velocity by -90 degrees gives the strip's cross direction. At zero velocity
 		// Normalize leaves it zero and both ends collapse to the rider position.
 		horStrip = new Vector2(horStrip.y, -horStrip.x);
-		Vector3 v3 = new Vector3(horStrip.x, horStrip.y, 0);
-		v3.Normalize();
+		Vector3 crossDirection = new Vector3(horStrip.x, horStrip.y, 0);
+		crossDirection.Normalize();
 
-		Line l = new Line(trails[trailID].transform.position - halfWidth*v3, trails[trailID].transform.position + halfWidth*v3);
+		Line l = new Line(trails[trailID].transform.position - halfWidth*crossDirection, trails[trailID].transform.position + halfWidth*crossDirection);
 		
 		int count = trails[trailID].lines.Count;
 		if (count > 0)
